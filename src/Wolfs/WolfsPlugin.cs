@@ -1,0 +1,671 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using BepInEx;
+using BepInEx.Configuration;
+using HarmonyLib;
+using ServerSync;
+using UnityEngine;
+
+namespace Wolfs
+{
+    [BepInPlugin(ModGUID, ModName, ModVersion)]
+    public class WolfsPlugin : BaseUnityPlugin
+    {
+        internal const string ModName = "Wolfs";
+        internal const string ModVersion = "0.0.8";
+        internal const string Author = "quaririx";
+        private const string ModGUID = Author + "." + ModName;
+        private static string ConfigFileName = ModGUID + ".cfg";
+        private static string ConfigFileFullPath = BepInEx.Paths.ConfigPath + Path.DirectorySeparatorChar + ConfigFileName;
+        private readonly Harmony _harmony = new(ModGUID);
+
+        private static readonly ConfigSync ConfigSync = new(ModGUID)
+            { DisplayName = ModName, CurrentVersion = ModVersion, MinimumRequiredVersion = ModVersion };
+
+        private static ConfigEntry<bool>? _serverConfigLocked;
+
+        public void Awake()
+        {
+            _serverConfigLocked = config("General", "Force Server Config", true,
+                "Force Server Config");
+            _ = ConfigSync.AddLockingConfigEntry(_serverConfigLocked);
+
+
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfatk1", "assets");
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfatk2", "assets");
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfatk3", "assets");
+
+
+//----------------------------------------
+// Item Piece of rope
+//----------------------------------------
+
+var ropeItem1 = new ItemManager.Item("mar_wolf", "wolflaco", "assets");
+
+//Name
+ropeItem1.Name.Portuguese_Brazilian("Pedaço de corda");
+ropeItem1.Name.Chinese("一根绳子");
+ropeItem1.Name.English("Piece of rope");
+ropeItem1.Name.French("Morceau de corde");
+ropeItem1.Name.German("Stück Seil");
+ropeItem1.Name.Italian("Pezzo di corda");
+ropeItem1.Name.Russian("Кусок веревки");
+ropeItem1.Name.Spanish("Pedazo de cuerda");
+
+//Description
+ropeItem1.Description.Portuguese_Brazilian("Pedaço de corda usada para capturar e amarrar os filhotes de lobo.");
+ropeItem1.Description.Chinese("一根绳子用来捕捉和绑住狼崽。");
+ropeItem1.Description.English("Piece of rope used to capture and tie the wolf cubs.");
+ropeItem1.Description.French("Morceau de corde utilisé pour capturer et attacher les louveteaux.");
+ropeItem1.Description.German("Stück Seil, mit dem die Wolfsjungen gefangen und gebunden wurden.");
+ropeItem1.Description.Italian("Pezzo di corda usato per catturare e legare i cuccioli di lupo.");
+ropeItem1.Description.Russian("Кусок веревки используется для захвата и привязки волчат.");
+ropeItem1.Description.Spanish("Pieza de cuerda utilizada para capturar y atar a los cachorros de lobo.");
+
+//Crafting
+ropeItem1.Crafting.Add(ItemManager.CraftingTable.Workbench,1);
+ropeItem1.RequiredItems.Add("DeerHide", 2, 0);
+ropeItem1.RequiredItems.Add("LeatherScraps", 4, 0);
+
+
+//----------------------------------------
+// Chain
+//----------------------------------------
+
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "wolflacopro", "assets");
+
+//----------------------------------------
+// Item Captured wolf cub Level 1
+//----------------------------------------
+
+var frozenItem1 = new ItemManager.Item("mar_wolf", "wolf_bomb1", "assets");
+
+//Name
+frozenItem1.Name.Portuguese_Brazilian("Filhote de lobo capturado");
+frozenItem1.Name.Chinese("被俘虏的狼崽");
+frozenItem1.Name.English("Captured wolf cub");
+frozenItem1.Name.French("Louveteau capturé");
+frozenItem1.Name.German("Gefangenes Wolfsjunges");
+frozenItem1.Name.Italian("Cucciolo di lupo catturato");
+frozenItem1.Name.Russian("Пойманный волчонок");
+frozenItem1.Name.Spanish("Cachorro de lobo capturado");
+
+//Description
+frozenItem1.Description.Portuguese_Brazilian("Filhote de lobo capturado");
+frozenItem1.Description.Chinese("被俘虏的狼崽");
+frozenItem1.Description.English("Captured wolf cub");
+frozenItem1.Description.French("Louveteau capturé");
+frozenItem1.Description.German("Gefangenes Wolfsjunges");
+frozenItem1.Description.Italian("Cucciolo di lupo catturato");
+frozenItem1.Description.Russian("Пойманный волчонок");
+frozenItem1.Description.Spanish("Cachorro de lobo capturado");
+
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcubrag1", "assets");
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfrag1", "assets");
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "wolf_pro1", "assets");
+
+//----------------------------------------
+// Free Wolf Level 1
+//----------------------------------------
+var CreatureManager1 = new CreatureManager.Creature("mar_wolf", "mar_wolffree1", "assets");
+CreatureManager1.Biome = Heightmap.Biome.DeepNorth;
+CreatureManager1.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+CreatureManager1.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+CreatureManager1.RequiredAltitude = new CreatureManager.Range(2, 1000);
+CreatureManager1.ForestSpawn = CreatureManager.Forest.Both;
+CreatureManager1.SpawnChance = 20f;
+CreatureManager1.GroupSize = new CreatureManager.Range(1, 1);
+CreatureManager1.CheckSpawnInterval = 800;
+CreatureManager1.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+CreatureManager1.Maximum = 2;
+CreatureManager1.ConfigurationEnabled = true;
+CreatureManager1.Drops["wolf_bomb1"].Amount = new CreatureManager.Range(1, 1);
+CreatureManager1.Drops["wolf_bomb1"].DropChance = 100f;
+
+//••••••
+// Mob Wolf Level 1
+//••••••
+
+var CreatureManager2 = new CreatureManager.Creature("mar_wolf", "mar_wolf1", "assets");
+CreatureManager2.Biome = Heightmap.Biome.Meadows;
+CreatureManager2.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+CreatureManager2.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+CreatureManager2.RequiredAltitude = new CreatureManager.Range(2, 1000);
+CreatureManager2.ForestSpawn = CreatureManager.Forest.Both;
+CreatureManager2.FoodItems = "RawMeat, LoxMeat, FishRaw, NeckTail, DeerMeat, WolfMeat";
+CreatureManager2.SpawnChance = 0;
+CreatureManager2.GroupSize = new CreatureManager.Range(1, 1);
+CreatureManager2.CheckSpawnInterval = 400;
+CreatureManager2.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+CreatureManager2.Maximum = 2;
+CreatureManager2.ConfigurationEnabled = false;
+CreatureManager2.Drops["mar_hidewolf_white"].Amount = new CreatureManager.Range(1, 1);
+CreatureManager2.Drops["mar_hidewolf_white"].DropChance = 100f;
+CreatureManager2.Drops["WolfMeat"].Amount = new CreatureManager.Range(1, 1);
+CreatureManager2.Drops["WolfMeat"].DropChance = 100f;
+
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcub1", "assets");
+
+//----------------------------------------
+// Item Wolf skin white
+//----------------------------------------
+
+var whitewolf = new ItemManager.Item("mar_wolf", "mar_hidewolf_white", "assets");
+
+//Name
+whitewolf.Name.Portuguese_Brazilian("Pele de lobo branco");
+whitewolf.Name.Chinese("白狼皮");
+whitewolf.Name.English("White wolf skin");
+whitewolf.Name.French("Peau de loup blanc");
+whitewolf.Name.German("Weißes Wolfsfell");
+whitewolf.Name.Italian("Pelle di lupo bianca");
+whitewolf.Name.Russian("Белая волчья шкура");
+whitewolf.Name.Spanish("Piel de lobo blanco");
+
+//Description
+whitewolf.Description.Portuguese_Brazilian("Pele de lobo branco");
+whitewolf.Description.Chinese("白狼皮");
+whitewolf.Description.English("White wolf skin");
+whitewolf.Description.French("Peau de loup blanc");
+whitewolf.Description.German("Weißes Wolfsfell");
+whitewolf.Description.Italian("Pelle di lupo bianca");
+whitewolf.Description.Russian("Белая волчья шкура");
+whitewolf.Description.Spanish("Piel de lobo blanco");
+
+//----------------------------------------
+// White Wolf rug
+//----------------------------------------
+
+var rugwof1 = new PieceManager.BuildPiece("mar_wolf", "mar_rugwolf_white", "assets");
+rugwof1.Category.Set(PieceManager.BuildPieceCategory.Furniture);
+rugwof1.Crafting.Set(PieceManager.CraftingTable.Workbench);
+//Name
+rugwof1.Name.Portuguese_Brazilian("Tapete de Pele de lobo branco");
+rugwof1.Name.Chinese("白狼毛皮地毯");
+rugwof1.Name.English("White Wolf Fur Rug");
+rugwof1.Name.French("Tapis en fourrure de loup blanc");
+rugwof1.Name.German("Weißer Wolfsteppich");
+rugwof1.Name.Italian("Tappeto in pelliccia di lupo bianco");
+rugwof1.Name.Russian("Ковер из меха белого волка");
+rugwof1.Name.Spanish("Alfombra de piel de lobo blanco");
+//Description
+rugwof1.Description.Portuguese_Brazilian("Tapete de Pele de lobo branco");
+rugwof1.Description.Chinese("白狼毛皮地毯");
+rugwof1.Description.English("White Wolf Fur Rug");
+rugwof1.Description.French("Tapis en fourrure de loup blanc");
+rugwof1.Description.German("Weißer Wolfsteppich");
+rugwof1.Description.Italian("Tappeto in pelliccia di lupo bianco");
+rugwof1.Description.Russian("Ковер из меха белого волка");
+rugwof1.Description.Spanish("Alfombra de piel de lobo blanco");
+rugwof1.RequiredItems.Add("mar_hidewolf_white", 5, true);
+
+
+//----------------------------------------
+// Item Captured wolf cub Level 2
+//----------------------------------------
+
+var frozenItem2 = new ItemManager.Item("mar_wolf", "wolf_bomb2", "assets");
+
+//Name
+frozenItem2.Name.Portuguese_Brazilian("Filhote de lobo capturado");
+frozenItem2.Name.Chinese("被俘虏的狼崽");
+frozenItem2.Name.English("Captured wolf cub");
+frozenItem2.Name.French("Louveteau capturé");
+frozenItem2.Name.German("Gefangenes Wolfsjunges");
+frozenItem2.Name.Italian("Cucciolo di lupo catturato");
+frozenItem2.Name.Russian("Пойманный волчонок");
+frozenItem2.Name.Spanish("Cachorro de lobo capturado");
+
+//Description
+frozenItem2.Description.Portuguese_Brazilian("Filhote de lobo capturado");
+frozenItem2.Description.Chinese("被俘虏的狼崽");
+frozenItem2.Description.English("Captured wolf cub");
+frozenItem2.Description.French("Louveteau capturé");
+frozenItem2.Description.German("Gefangenes Wolfsjunges");
+frozenItem2.Description.Italian("Cucciolo di lupo catturato");
+frozenItem2.Description.Russian("Пойманный волчонок");
+frozenItem2.Description.Spanish("Cachorro de lobo capturado");
+
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcubrag2", "assets");
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfrag2", "assets");
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "wolf_pro2", "assets");
+
+//----------------------------------------
+// Free Wolf Level 2
+//----------------------------------------
+var CreatureManager3 = new CreatureManager.Creature("mar_wolf", "mar_wolffree2", "assets");
+CreatureManager3.Biome = Heightmap.Biome.Mistlands;
+CreatureManager3.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+CreatureManager3.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+CreatureManager3.RequiredAltitude = new CreatureManager.Range(2, 1000);
+CreatureManager3.ForestSpawn = CreatureManager.Forest.Both;
+CreatureManager3.SpawnChance = 20f;
+CreatureManager3.GroupSize = new CreatureManager.Range(1, 1);
+CreatureManager3.CheckSpawnInterval = 800;
+CreatureManager3.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+CreatureManager3.Maximum = 2;
+CreatureManager3.ConfigurationEnabled = true;
+CreatureManager3.Drops["wolf_bomb2"].Amount = new CreatureManager.Range(1, 1);
+CreatureManager3.Drops["wolf_bomb2"].DropChance = 100f;
+
+//••••••
+// Mob Wolf Level 2
+//••••••
+
+var CreatureManager4 = new CreatureManager.Creature("mar_wolf", "mar_wolf2", "assets");
+CreatureManager4.Biome = Heightmap.Biome.Meadows;
+CreatureManager4.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+CreatureManager4.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+CreatureManager4.RequiredAltitude = new CreatureManager.Range(2, 1000);
+CreatureManager4.ForestSpawn = CreatureManager.Forest.Both;
+CreatureManager4.FoodItems = "RawMeat, LoxMeat, FishRaw, NeckTail, DeerMeat, WolfMeat";
+CreatureManager4.SpawnChance = 0;
+CreatureManager4.GroupSize = new CreatureManager.Range(1, 1);
+CreatureManager4.CheckSpawnInterval = 400;
+CreatureManager4.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+CreatureManager4.Maximum = 2;
+CreatureManager4.ConfigurationEnabled = false;
+CreatureManager4.Drops["mar_hidewolf_black"].Amount = new CreatureManager.Range(1, 1);
+CreatureManager4.Drops["mar_hidewolf_black"].DropChance = 100f;
+CreatureManager4.Drops["WolfMeat"].Amount = new CreatureManager.Range(1, 1);
+CreatureManager4.Drops["WolfMeat"].DropChance = 100f;
+
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcub2", "assets");
+
+//----------------------------------------
+// Item Wolf skin Black
+//----------------------------------------
+
+var blackwolf = new ItemManager.Item("mar_wolf", "mar_hidewolf_black", "assets");
+
+//Name
+blackwolf.Name.Portuguese_Brazilian("Pele de lobo Negro");
+blackwolf.Name.Chinese("黑狼皮");
+blackwolf.Name.English("Black wolf skin");
+blackwolf.Name.French("Peau de loup noir");
+blackwolf.Name.German("Schwarzes Wolfsfell");
+blackwolf.Name.Italian("Pelle di lupo nera");
+blackwolf.Name.Russian("Черная волчья шкура");
+blackwolf.Name.Spanish("Piel de lobo negro");
+
+//Description
+blackwolf.Description.Portuguese_Brazilian("Pele de lobo Negro");
+blackwolf.Description.Chinese("黑狼皮");
+blackwolf.Description.English("Black wolf skin");
+blackwolf.Description.French("Peau de loup noir");
+blackwolf.Description.German("Schwarzes Wolfsfell");
+blackwolf.Description.Italian("Pelle di lupo nera");
+blackwolf.Description.Russian("Черная волчья шкура");
+blackwolf.Description.Spanish("Piel de lobo negro");
+
+//----------------------------------------
+// Black Wolf rug
+//----------------------------------------
+
+var rugwof2 = new PieceManager.BuildPiece("mar_wolf", "mar_rugwolf_black", "assets");
+rugwof2.Category.Set(PieceManager.BuildPieceCategory.Furniture);
+rugwof2.Crafting.Set(PieceManager.CraftingTable.Workbench);
+//Name
+rugwof2.Name.Portuguese_Brazilian("Tapete de Pele de lobo Negro");
+rugwof2.Name.Chinese("黑狼皮肤地毯");
+rugwof2.Name.English("Black Wolf Skin Rug");
+rugwof2.Name.French("Tapis en peau de loup noir");
+rugwof2.Name.German("Schwarzer Wolf Skin Teppich");
+rugwof2.Name.Italian("Tappeto Pelle di Lupo Nero");
+rugwof2.Name.Russian("Черный коврик из волчьей кожи");
+rugwof2.Name.Spanish("Alfombra de piel de lobo negro");
+//Description
+rugwof2.Description.Portuguese_Brazilian("Tapete de Pele de lobo Negro");
+rugwof2.Description.Chinese("黑狼皮肤地毯");
+rugwof2.Description.English("Black Wolf Skin Rug");
+rugwof2.Description.French("Tapis en peau de loup noir");
+rugwof2.Description.German("Schwarzer Wolf Skin Teppich");
+rugwof2.Description.Italian("Tappeto Pelle di Lupo Nero");
+rugwof2.Description.Russian("Черный коврик из волчьей кожи");
+rugwof2.Description.Spanish("Alfombra de piel de lobo negro");
+rugwof2.RequiredItems.Add("mar_hidewolf_black", 5, true);
+
+//----------------------------------------
+// Item Captured wolf cub Level 3
+//----------------------------------------
+
+var frozenItem3 = new ItemManager.Item("mar_wolf", "wolf_bomb3", "assets");
+
+//Name
+frozenItem3.Name.Portuguese_Brazilian("Filhote de lobo capturado");
+frozenItem3.Name.Chinese("被俘虏的狼崽");
+frozenItem3.Name.English("Captured wolf cub");
+frozenItem3.Name.French("Louveteau capturé");
+frozenItem3.Name.German("Gefangenes Wolfsjunges");
+frozenItem3.Name.Italian("Cucciolo di lupo catturato");
+frozenItem3.Name.Russian("Пойманный волчонок");
+frozenItem3.Name.Spanish("Cachorro de lobo capturado");
+
+//Description
+frozenItem3.Description.Portuguese_Brazilian("Filhote de lobo capturado");
+frozenItem3.Description.Chinese("被俘虏的狼崽");
+frozenItem3.Description.English("Captured wolf cub");
+frozenItem3.Description.French("Louveteau capturé");
+frozenItem3.Description.German("Gefangenes Wolfsjunges");
+frozenItem3.Description.Italian("Cucciolo di lupo catturato");
+frozenItem3.Description.Russian("Пойманный волчонок");
+frozenItem3.Description.Spanish("Cachorro de lobo capturado");
+
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcubrag3", "assets");
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfrag3", "assets");
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "wolf_pro3", "assets");
+
+//----------------------------------------
+// Free Wolf Level 3
+//----------------------------------------
+var CreatureManager5 = new CreatureManager.Creature("mar_wolf", "mar_wolffree3", "assets");
+CreatureManager5.Biome = Heightmap.Biome.Plains;
+CreatureManager5.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+CreatureManager5.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+CreatureManager5.RequiredAltitude = new CreatureManager.Range(2, 1000);
+CreatureManager5.ForestSpawn = CreatureManager.Forest.Both;
+CreatureManager5.SpawnChance = 20f;
+CreatureManager5.GroupSize = new CreatureManager.Range(1, 1);
+CreatureManager5.CheckSpawnInterval = 800;
+CreatureManager5.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+CreatureManager5.Maximum = 2;
+CreatureManager5.ConfigurationEnabled = true;
+CreatureManager5.Drops["wolf_bomb3"].Amount = new CreatureManager.Range(1, 1);
+CreatureManager5.Drops["wolf_bomb3"].DropChance = 100f;
+
+//••••••
+// Mob Wolf Level 3
+//••••••
+
+var CreatureManager6 = new CreatureManager.Creature("mar_wolf", "mar_wolf3", "assets");
+CreatureManager6.Biome = Heightmap.Biome.Meadows;
+CreatureManager6.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+CreatureManager6.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+CreatureManager6.RequiredAltitude = new CreatureManager.Range(2, 1000);
+CreatureManager6.ForestSpawn = CreatureManager.Forest.Both;
+CreatureManager6.FoodItems = "RawMeat, LoxMeat, FishRaw, NeckTail, DeerMeat, WolfMeat";
+CreatureManager6.SpawnChance = 0;
+CreatureManager6.GroupSize = new CreatureManager.Range(1, 1);
+CreatureManager6.CheckSpawnInterval = 400;
+CreatureManager6.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+CreatureManager6.Maximum = 2;
+CreatureManager6.ConfigurationEnabled = false;
+CreatureManager6.Drops["mar_hidewolf_brown"].Amount = new CreatureManager.Range(1, 1);
+CreatureManager6.Drops["mar_hidewolf_brown"].DropChance = 100f;
+CreatureManager6.Drops["WolfMeat"].Amount = new CreatureManager.Range(1, 1);
+CreatureManager6.Drops["WolfMeat"].DropChance = 100f;
+
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcub3", "assets");
+
+//----------------------------------------
+// Item Wolf skin brown
+//----------------------------------------
+
+var whitebrown = new ItemManager.Item("mar_wolf", "mar_hidewolf_brown", "assets");
+
+//Name
+whitebrown.Name.Portuguese_Brazilian("Pele de lobo Marrom");
+whitebrown.Name.Chinese("狼皮棕色");
+whitebrown.Name.English("Wolf skin Brown");
+whitebrown.Name.French("Peau de loup Brun");
+whitebrown.Name.German("Wolfshaut Braun");
+whitebrown.Name.Italian("Pelle di lupo Marrone");
+whitebrown.Name.Russian("Волчья кожа Коричневая");
+whitebrown.Name.Spanish("Piel de lobo marrón");
+
+//Description
+whitebrown.Description.Portuguese_Brazilian("Pele de lobo Marrom");
+whitebrown.Description.Chinese("狼皮棕色");
+whitebrown.Description.English("Wolf skin Brown");
+whitebrown.Description.French("Peau de loup Brun");
+whitebrown.Description.German("Wolfshaut Braun");
+whitebrown.Description.Italian("Pelle di lupo Marrone");
+whitebrown.Description.Russian("Волчья кожа Коричневая");
+whitebrown.Description.Spanish("Piel de lobo marrón");
+
+//----------------------------------------
+// Brown Wolf rug
+//----------------------------------------
+
+var rugwof3 = new PieceManager.BuildPiece("mar_wolf", "mar_rugwolf_brown", "assets");
+rugwof3.Category.Set(PieceManager.BuildPieceCategory.Furniture);
+rugwof3.Crafting.Set(PieceManager.CraftingTable.Workbench);
+//Name
+rugwof3.Name.Portuguese_Brazilian("Tapete de Pele de lobo marrom");
+rugwof3.Name.Chinese("棕狼皮肤地毯");
+rugwof3.Name.English("Brown Wolf Skin Rug");
+rugwof3.Name.French("Tapis en peau de loup brun");
+rugwof3.Name.German("Brauner Wolfsfellteppich");
+rugwof3.Name.Italian("Tappeto Pelle di Lupo Marrone");
+rugwof3.Name.Russian("Коричневый ковер из волчьей кожи");
+rugwof3.Name.Spanish("Alfombra de piel de lobo marrón");
+//Description
+rugwof3.Description.Portuguese_Brazilian("Tapete de Pele de lobo marrom");
+rugwof3.Description.Chinese("棕狼皮肤地毯");
+rugwof3.Description.English("Brown Wolf Skin Rug");
+rugwof3.Description.French("Tapis en peau de loup brun");
+rugwof3.Description.German("Brauner Wolfsfellteppich");
+rugwof3.Description.Italian("Tappeto Pelle di Lupo Marrone");
+rugwof3.Description.Russian("Коричневый ковер из волчьей кожи");
+rugwof3.Description.Spanish("Alfombra de piel de lobo marrón");
+rugwof3.RequiredItems.Add("mar_hidewolf_brown", 5, true);
+
+//----------------------------------------
+// Item Captured wolf cub Level 4
+//----------------------------------------
+
+var frozenItem4 = new ItemManager.Item("mar_wolf", "wolf_bomb4", "assets");
+
+//Name
+frozenItem4.Name.Portuguese_Brazilian("Filhote de lobo capturado");
+frozenItem4.Name.Chinese("被俘虏的狼崽");
+frozenItem4.Name.English("Captured wolf cub");
+frozenItem4.Name.French("Louveteau capturé");
+frozenItem4.Name.German("Gefangenes Wolfsjunges");
+frozenItem4.Name.Italian("Cucciolo di lupo catturato");
+frozenItem4.Name.Russian("Пойманный волчонок");
+frozenItem4.Name.Spanish("Cachorro de lobo capturado");
+
+//Description
+frozenItem4.Description.Portuguese_Brazilian("Filhote de lobo capturado");
+frozenItem4.Description.Chinese("被俘虏的狼崽");
+frozenItem4.Description.English("Captured wolf cub");
+frozenItem4.Description.French("Louveteau capturé");
+frozenItem4.Description.German("Gefangenes Wolfsjunges");
+frozenItem4.Description.Italian("Cucciolo di lupo catturato");
+frozenItem4.Description.Russian("Пойманный волчонок");
+frozenItem4.Description.Spanish("Cachorro de lobo capturado");
+
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcubrag4", "assets");
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfrag4", "assets");
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "wolf_pro4", "assets");
+
+//----------------------------------------
+// Free Wolf Level 4
+//----------------------------------------
+var CreatureManager7 = new CreatureManager.Creature("mar_wolf", "mar_wolffree4", "assets");
+CreatureManager7.Biome = Heightmap.Biome.BlackForest;
+CreatureManager7.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+CreatureManager7.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+CreatureManager7.RequiredAltitude = new CreatureManager.Range(2, 1000);
+CreatureManager7.ForestSpawn = CreatureManager.Forest.Both;
+CreatureManager7.SpawnChance = 20f;
+CreatureManager7.GroupSize = new CreatureManager.Range(1, 1);
+CreatureManager7.CheckSpawnInterval = 800;
+CreatureManager7.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+CreatureManager7.Maximum = 2;
+CreatureManager7.ConfigurationEnabled = true;
+CreatureManager7.Drops["wolf_bomb4"].Amount = new CreatureManager.Range(1, 1);
+CreatureManager7.Drops["wolf_bomb4"].DropChance = 100f;
+
+//••••••
+// Mob Wolf Level 4
+//••••••
+
+var CreatureManager8 = new CreatureManager.Creature("mar_wolf", "mar_wolf4", "assets");
+CreatureManager8.Biome = Heightmap.Biome.Meadows;
+CreatureManager8.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+CreatureManager8.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+CreatureManager8.RequiredAltitude = new CreatureManager.Range(2, 1000);
+CreatureManager8.ForestSpawn = CreatureManager.Forest.Both;
+CreatureManager8.FoodItems = "RawMeat, LoxMeat, FishRaw, NeckTail, DeerMeat, WolfMeat";
+CreatureManager8.SpawnChance = 0;
+CreatureManager8.GroupSize = new CreatureManager.Range(1, 1);
+CreatureManager8.CheckSpawnInterval = 400;
+CreatureManager8.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+CreatureManager8.Maximum = 2;
+CreatureManager8.ConfigurationEnabled = false;
+CreatureManager8.Drops["mar_hidewolf_grey"].Amount = new CreatureManager.Range(1, 1);
+CreatureManager8.Drops["mar_hidewolf_grey"].DropChance = 100f;
+CreatureManager8.Drops["WolfMeat"].Amount = new CreatureManager.Range(1, 1);
+CreatureManager8.Drops["WolfMeat"].DropChance = 100f;
+
+ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcub4", "assets");
+
+//----------------------------------------
+// Item Wolf skin Grey
+//----------------------------------------
+
+var greymwolf = new ItemManager.Item("mar_wolf", "mar_hidewolf_grey", "assets");
+
+//Name
+greymwolf.Name.Portuguese_Brazilian("Pele de lobo Cinza");
+greymwolf.Name.Chinese("狼皮灰");
+greymwolf.Name.English("Wolf skin Gray");
+greymwolf.Name.French("Peau de loup Gris");
+greymwolf.Name.German("Wolfshaut Grau");
+greymwolf.Name.Italian("Pelle di lupo Grigio");
+greymwolf.Name.Russian("Волчья кожа Серая");
+greymwolf.Name.Spanish("Piel de lobo gris");
+
+//Description
+greymwolf.Description.Portuguese_Brazilian("Pele de lobo Cinza");
+greymwolf.Description.Chinese("狼皮灰");
+greymwolf.Description.English("Wolf skin Gray");
+greymwolf.Description.French("Peau de loup Gris");
+greymwolf.Description.German("Wolfshaut Grau");
+greymwolf.Description.Italian("Pelle di lupo Grigio");
+greymwolf.Description.Russian("Волчья кожа Серая");
+greymwolf.Description.Spanish("Piel de lobo gris");
+
+//----------------------------------------
+// Grey Wolf rug
+//----------------------------------------
+
+var rugwof4 = new PieceManager.BuildPiece("mar_wolf", "mar_rugwolf_grey", "assets");
+rugwof4.Category.Set(PieceManager.BuildPieceCategory.Furniture);
+rugwof4.Crafting.Set(PieceManager.CraftingTable.Workbench);
+//Name
+rugwof4.Name.Portuguese_Brazilian("Tapete de Pele de lobo Cinza");
+rugwof4.Name.Chinese("灰狼皮肤地毯");
+rugwof4.Name.English("Grey Wolf Skin Rug");
+rugwof4.Name.French("Tapis en peau de loup gris");
+rugwof4.Name.German("Grauer Wolfsfellteppich");
+rugwof4.Name.Italian("Tappeto Pelle di Lupo Grigio");
+rugwof4.Name.Russian("Серый коврик из волчьей кожи");
+rugwof4.Name.Spanish("Alfombra de piel de lobo gris");
+//Description
+rugwof4.Description.Portuguese_Brazilian("Tapete de Pele de lobo Cinza");
+rugwof4.Description.Chinese("灰狼皮肤地毯");
+rugwof4.Description.English("Grey Wolf Skin Rug");
+rugwof4.Description.French("Tapis en peau de loup gris");
+rugwof4.Description.German("Grauer Wolfsfellteppich");
+rugwof4.Description.Italian("Tappeto Pelle di Lupo Grigio");
+rugwof4.Description.Russian("Серый коврик из волчьей кожи");
+rugwof4.Description.Spanish("Alfombra de piel de lobo gris");
+rugwof4.RequiredItems.Add("mar_hidewolf_grey", 5, true);
+
+
+SetupWatcher();
+
+
+_harmony.PatchAll();
+            
+        }
+
+        private void OnDestroy()
+        {
+            Config.Save();
+        }
+
+        private void SetupWatcher()
+        {
+            FileSystemWatcher watcher = new(BepInEx.Paths.ConfigPath, ConfigFileName);
+            watcher.IncludeSubdirectories = true;
+            watcher.SynchronizingObject = ThreadingHelper.SynchronizingObject;
+            watcher.EnableRaisingEvents = true;
+        }
+
+        ConfigEntry<T> config<T>(string group, string name, T value, ConfigDescription description,
+            bool synchronizedSetting = true)
+        {
+            ConfigDescription extendedDescription =
+                new(
+                    description.Description +
+                    (synchronizedSetting ? " [Synced with Server]" : " [Not Synced with Server]"),
+                    description.AcceptableValues, description.Tags);
+            ConfigEntry<T> configEntry = Config.Bind(group, name, value, extendedDescription);
+
+            SyncedConfigEntry<T> syncedConfigEntry = ConfigSync.AddConfigEntry(configEntry);
+            syncedConfigEntry.SynchronizedConfig = synchronizedSetting;
+
+            return configEntry;
+        }
+
+        ConfigEntry<T> config<T>(string group, string name, T value, string description,
+            bool synchronizedSetting = true) =>
+            config(group, name, value, new ConfigDescription(description), synchronizedSetting);
+
+        private class ConfigurationManagerAttributes
+        {
+            public bool? Browsable = false;
+        }
+
+        [HarmonyPatch(typeof(SpawnArea), "Awake")]
+        private static class SpawnArea_Awake_Patch
+        {
+            private static bool Prefix(SpawnArea __instance)
+            {
+                return __instance.GetComponent<ZNetView>() is { } thisNetView && thisNetView.IsValid();
+            }
+        }
+
+        static int
+            GetZDO(int prefabHash)
+        {
+            int count = 0;
+            foreach (List<ZDO> zdoList in ZDOMan.instance.m_objectsBySector)
+            {
+                if (zdoList == null) continue; //if the list is missing continue to next instance.
+                for (int index = 0; index < zdoList.Count; ++index)
+                {
+                    ZDO zdo = zdoList[index];
+
+                    //zDos are objects that are stored in the game, this code will check all objects and see if they are the ones we want.
+                    if (zdo.GetPrefab() == prefabHash)
+                        ++count; //We add up 1 making count=count+1;
+                }
+            }
+
+            return count;
+        }
+
+        static int GetPrefabCount(int prefabHash)
+        {
+            int count = 0;
+            foreach (List<ZDO> zdoList in ZDOMan.instance.m_objectsBySector)
+            {
+                if (zdoList == null) continue;
+                for (int index = 0; index < zdoList.Count; ++index)
+                {
+                    ZDO zdo = zdoList[index];
+                    if (zdo.GetPrefab() == prefabHash)
+                        ++count;
+                }
+            }
+
+            return count;
+        }
+    }
+}

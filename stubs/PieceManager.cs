@@ -15,14 +15,16 @@ namespace PieceManager
 
     public class BuildPiece
     {
-        public readonly LocalizeKey Name = new();
-        public readonly LocalizeKey Description = new();
+        public readonly LocalizeKey Name;
+        public readonly LocalizeKey Description;
         public readonly PieceCategoryList Category = new();
         public readonly CraftingStationList Crafting = new();
-        public readonly RequiredResourcesList RequiredItems = new();
+        public readonly RequiredResourceList RequiredItems = new();
 
         public BuildPiece(string assetBundleFileName, string prefabName, string folderName)
         {
+            Name = new("piece_" + prefabName.ToLowerInvariant());
+            Description = new(Name.Key + "_description");
         }
     }
 
@@ -40,7 +42,7 @@ namespace PieceManager
         }
     }
 
-    public class RequiredResourcesList
+    public class RequiredResourceList
     {
         public void Add(string itemName, int amount, bool recover)
         {

@@ -49,6 +49,49 @@ public class WolfsTests(LoadedGame game) : IClassFixture<LoadedGame>
     }
 
     [Fact]
+    public void EveryPrefabOfTheModIsInTheSceneOnce()
+    {
+        Host.Start("English");
+        string[] colours = ["white", "black", "brown", "grey"];
+        IEnumerable<string> names = ["mar_wolfatk1", "mar_wolfatk2", "mar_wolfatk3", "wolflacopro", "wolflaco",
+            ..colours.Select(colour => "mar_hidewolf_" + colour),
+            ..Enumerable.Range(1, 4).SelectMany(n => new[] { $"wolf_bomb{n}", $"mar_wolfcubrag{n}", $"mar_wolfrag{n}", $"wolf_pro{n}", $"mar_wolfcub{n}" })];
+        Assert.Equal(names.Order(), ZNetScene.instance.m_prefabs.Except(GamePrefabs.All).Select(prefab => prefab.name).Order());
+    }
+
+    [Fact]
+    public void RopeIsNamedInTheLanguageAndMadeAtTheWorkbench()
+    {
+        Host.Start("German");
+        ItemDrop rope = Assert.Single(ObjectDB.instance.m_items, item => item.name == "wolflaco").GetComponent<ItemDrop>()!;
+        Assert.Equal("Stück Seil", Localize(rope.m_itemData.m_shared.m_name));
+        Assert.Equal("Stück Seil, mit dem die Wolfsjungen gefangen und gebunden wurden.", Localize(rope.m_itemData.m_shared.m_description));
+        Recipe recipe = Assert.Single(ObjectDB.instance.m_recipes, recipe => recipe.m_item == rope);
+        Assert.Equal(("piece_workbench", 1), (recipe.m_craftingStation!.gameObject.name, recipe.m_minStationLevel));
+        Assert.Equal(["DeerHide 2", "LeatherScraps 4"], recipe.m_resources.Select(resource => $"{resource.m_resItem!.gameObject.name} {resource.m_amount}"));
+    }
+
+    [Fact]
+    public void CubsAndHidesAreNamedInTheLanguageWithNoRecipe()
+    {
+        Host.Start("Portuguese_Brazilian");
+        string[] names = ["wolf_bomb1", "wolf_bomb4", "mar_hidewolf_white", "mar_hidewolf_black", "mar_hidewolf_brown", "mar_hidewolf_grey"];
+        Assert.Equal(["Filhote de lobo capturado", "Filhote de lobo capturado", "Pele de lobo branco", "Pele de lobo Negro", "Pele de lobo Marrom", "Pele de lobo Cinza"],
+            names.Select(name => Localize(ObjectDB.instance.GetItemPrefab(name)!.GetComponent<ItemDrop>()!.m_itemData.m_shared.m_name)));
+        Assert.DoesNotContain(ObjectDB.instance.m_recipes, recipe => names.Contains(recipe.m_item!.gameObject.name));
+    }
+
+    [Fact]
+    public void ALanguageThePluginDoesNotGiveFallsBackToEnglish()
+    {
+        Host.Start("Klingon");
+        ItemDrop.ItemData.SharedData rope = ObjectDB.instance.GetItemPrefab("wolflaco")!.GetComponent<ItemDrop>()!.m_itemData.m_shared;
+        Assert.Equal(("Piece of rope", "Piece of rope used to capture and tie the wolf cubs."), (Localize(rope.m_name), Localize(rope.m_description)));
+    }
+
+    private static string Localize(string text) => Localization.instance.Localize(text);
+
+    [Fact]
     public void SpawnAreaWakesOnlyWithAValidZNetView()
     {
         GameObject bare = new("spawner"), invalid = new("spawner"), valid = new("spawner");

@@ -54,7 +54,7 @@ public class WolfsTests(LoadedGame game) : IClassFixture<LoadedGame>
         Host.Start("English");
         string[] colours = ["white", "black", "brown", "grey"];
         IEnumerable<string> names = ["mar_wolfatk1", "mar_wolfatk2", "mar_wolfatk3", "wolflacopro", "wolflaco",
-            ..colours.Select(colour => "mar_hidewolf_" + colour),
+            ..colours.Select(colour => "mar_hidewolf_" + colour), ..colours.Select(colour => "mar_rugwolf_" + colour),
             ..Enumerable.Range(1, 4).SelectMany(n => new[] { $"wolf_bomb{n}", $"mar_wolfcubrag{n}", $"mar_wolfrag{n}", $"wolf_pro{n}", $"mar_wolfcub{n}" })];
         Assert.Equal(names.Order(), ZNetScene.instance.m_prefabs.Except(GamePrefabs.All).Select(prefab => prefab.name).Order());
     }
@@ -87,6 +87,20 @@ public class WolfsTests(LoadedGame game) : IClassFixture<LoadedGame>
         Host.Start("Klingon");
         ItemDrop.ItemData.SharedData rope = ObjectDB.instance.GetItemPrefab("wolflaco")!.GetComponent<ItemDrop>()!.m_itemData.m_shared;
         Assert.Equal(("Piece of rope", "Piece of rope used to capture and tie the wolf cubs."), (Localize(rope.m_name), Localize(rope.m_description)));
+    }
+
+    [Fact]
+    public void RugsAreBuiltWithTheHammerAtTheWorkbenchFromTheirHide()
+    {
+        Host.Start("French");
+        List<Piece> rugs = ObjectDB.instance.GetItemPrefab("Hammer")!.GetComponent<ItemDrop>()!.m_itemData.m_shared.m_buildPieces!.m_pieces.ConvertAll(prefab => prefab.GetComponent<Piece>()!);
+        Assert.Equal(["Tapis en fourrure de loup blanc", "Tapis en peau de loup noir", "Tapis en peau de loup brun", "Tapis en peau de loup gris"], rugs.Select(rug => Localize(rug.m_name)));
+        Assert.All(rugs, rug =>
+        {
+            Assert.Equal((Piece.PieceCategory.Furniture, "piece_workbench"), (rug.m_category, rug.m_craftingStation!.gameObject.name));
+            Piece.Requirement hide = Assert.Single(rug.m_resources);
+            Assert.Equal((rug.gameObject.name.Replace("rug", "hide"), 5, true), (hide.m_resItem!.gameObject.name, hide.m_amount, hide.m_recover));
+        });
     }
 
     private static string Localize(string text) => Localization.instance.Localize(text);

@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Text.RegularExpressions;
 using BepInEx;
 using BepInEx.Configuration;
 using ServerSync;
@@ -55,7 +56,7 @@ public class WolfsTests(LoadedGame game) : IClassFixture<LoadedGame>
         string[] colours = ["white", "black", "brown", "grey"];
         IEnumerable<string> names = ["mar_wolfatk1", "mar_wolfatk2", "mar_wolfatk3", "wolflacopro", "wolflaco",
             ..colours.Select(colour => "mar_hidewolf_" + colour), ..colours.Select(colour => "mar_rugwolf_" + colour),
-            ..Enumerable.Range(1, 4).SelectMany(n => new[] { $"wolf_bomb{n}", $"mar_wolfcubrag{n}", $"mar_wolfrag{n}", $"wolf_pro{n}", $"mar_wolfcub{n}" })];
+            ..Enumerable.Range(1, 4).SelectMany(n => new[] { $"wolf_bomb{n}", $"mar_wolfcubrag{n}", $"mar_wolfrag{n}", $"wolf_pro{n}", $"mar_wolfcub{n}", $"mar_wolffree{n}", $"mar_wolf{n}" })];
         Assert.Equal(names.Order(), ZNetScene.instance.m_prefabs.Except(GamePrefabs.All).Select(prefab => prefab.name).Order());
     }
 
@@ -102,6 +103,39 @@ public class WolfsTests(LoadedGame game) : IClassFixture<LoadedGame>
             Assert.Equal((rug.gameObject.name.Replace("rug", "hide"), 5, true), (hide.m_resItem!.gameObject.name, hide.m_amount, hide.m_recover));
         });
     }
+
+    [Fact]
+    public void FreeWolvesSpawnInTheirBiomesAsTheConfigFileSaysAndDropTheirCub()
+    {
+        List<SpawnSystem.SpawnData> spawns = Spawns(@"^mar_wolffree\d$");
+        Assert.Equal([Heightmap.Biome.DeepNorth, Heightmap.Biome.Mistlands, Heightmap.Biome.Plains, Heightmap.Biome.BlackForest], spawns.Select(spawn => spawn.m_biome));
+        Assert.Equal([20f, 55f, 20f, 20f], spawns.Select(spawn => spawn.m_spawnChance));
+        Assert.All(spawns, spawn =>
+        {
+            Assert.Equal((Heightmap.BiomeArea.Everything, "", 2f, 1000f, true, true, true, true, 1, 1, 800f, 2), (spawn.m_biomeArea, spawn.m_requiredGlobalKey, spawn.m_minAltitude,
+                spawn.m_maxAltitude, spawn.m_inForest, spawn.m_outsideForest, spawn.m_spawnAtDay, spawn.m_spawnAtNight, spawn.m_groupSizeMin, spawn.m_groupSizeMax, spawn.m_spawnInterval, spawn.m_maxSpawned));
+            CharacterDrop.Drop cub = Assert.Single(spawn.m_prefab!.GetComponent<CharacterDrop>()!.m_drops);
+            Assert.Equal((spawn.m_name.Replace("mar_wolffree", "wolf_bomb"), 1, 1, 1f), (cub.m_prefab!.name, cub.m_amountMin, cub.m_amountMax, cub.m_chance));
+        });
+        Assert.Equal(16, Regex.Count(File.ReadAllText(game.ConfigFile), @"^(Biome|Spawn chance|Maximum|Check spawn interval) = ", RegexOptions.Multiline));
+    }
+
+    [Fact]
+    public void TameWolvesNeverSpawnByThemselvesEatMeatAndDropTheirHide()
+    {
+        List<SpawnSystem.SpawnData> spawns = Spawns(@"^mar_wolf\d$");
+        Assert.All(spawns, spawn =>
+        {
+            Assert.Equal((Heightmap.Biome.Meadows, 0f, 400f, 2), (spawn.m_biome, spawn.m_spawnChance, spawn.m_spawnInterval, spawn.m_maxSpawned));
+            Assert.Equal(["RawMeat", "LoxMeat", "FishRaw", "NeckTail", "DeerMeat", "WolfMeat"], spawn.m_prefab!.GetComponent<MonsterAI>()!.m_consumeItems.Select(item => item.gameObject.name));
+        });
+        Assert.Equal(new[] { "white", "black", "brown", "grey" }.Select(colour => $"mar_hidewolf_{colour} 1-1 1, WolfMeat 1-1 1"),
+            spawns.Select(spawn => string.Join(", ", spawn.m_prefab!.GetComponent<CharacterDrop>()!.m_drops.Select(drop => $"{drop.m_prefab!.name} {drop.m_amountMin}-{drop.m_amountMax} {drop.m_chance}"))));
+        Assert.DoesNotMatch(@"\[mar_wolf\d\]", File.ReadAllText(game.ConfigFile));
+    }
+
+    private static List<SpawnSystem.SpawnData> Spawns(string name) =>
+        Host.Start("English").m_spawnLists.SelectMany(list => list.m_spawners).Where(spawn => Regex.IsMatch(spawn.m_name, name)).ToList();
 
     private static string Localize(string text) => Localization.instance.Localize(text);
 

@@ -61,14 +61,12 @@ public static class GamePrefabs
         List<GameObject> prefabs = new();
         foreach (string name in new[] { "DeerHide", "LeatherScraps", "RawMeat", "LoxMeat", "FishRaw", "NeckTail", "DeerMeat", "WolfMeat", "Hammer" })
         {
-            GameObject item = new(name);
-            item.AddComponent<ItemDrop>().m_itemData.m_shared.m_name = "$item_" + name.ToLowerInvariant();
-            prefabs.Add(item);
+            prefabs.Add(new(name));
+            prefabs[^1].AddComponent<ItemDrop>();
         }
         prefabs[^1].GetComponent<ItemDrop>()!.m_itemData.m_shared.m_buildPieces = new GameObject("_HammerPieceTable").AddComponent<PieceTable>();
-        GameObject workbench = new("piece_workbench");
-        workbench.AddComponent<CraftingStation>().m_name = "$piece_workbench";
-        prefabs.Add(workbench);
+        prefabs.Add(new("piece_workbench"));
+        prefabs[^1].AddComponent<CraftingStation>();
         return prefabs;
     }
 }
@@ -129,7 +127,6 @@ public class Recipe : UnityEngine.Object
 
 public class CraftingStation : MonoBehaviour
 {
-    public string m_name = "";
 }
 
 public class Piece : MonoBehaviour

@@ -402,27 +402,27 @@ ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcub3", "assets");
 // Item Wolf skin brown
 //----------------------------------------
 
-var whitebrown = new ItemManager.Item("mar_wolf", "mar_hidewolf_brown", "assets");
+var brownwolf = new ItemManager.Item("mar_wolf", "mar_hidewolf_brown", "assets");
 
 //Name
-whitebrown.Name.Portuguese_Brazilian("Pele de lobo Marrom");
-whitebrown.Name.Chinese("狼皮棕色");
-whitebrown.Name.English("Wolf skin Brown");
-whitebrown.Name.French("Peau de loup Brun");
-whitebrown.Name.German("Wolfshaut Braun");
-whitebrown.Name.Italian("Pelle di lupo Marrone");
-whitebrown.Name.Russian("Волчья кожа Коричневая");
-whitebrown.Name.Spanish("Piel de lobo marrón");
+brownwolf.Name.Portuguese_Brazilian("Pele de lobo Marrom");
+brownwolf.Name.Chinese("狼皮棕色");
+brownwolf.Name.English("Wolf skin Brown");
+brownwolf.Name.French("Peau de loup Brun");
+brownwolf.Name.German("Wolfshaut Braun");
+brownwolf.Name.Italian("Pelle di lupo Marrone");
+brownwolf.Name.Russian("Волчья кожа Коричневая");
+brownwolf.Name.Spanish("Piel de lobo marrón");
 
 //Description
-whitebrown.Description.Portuguese_Brazilian("Pele de lobo Marrom");
-whitebrown.Description.Chinese("狼皮棕色");
-whitebrown.Description.English("Wolf skin Brown");
-whitebrown.Description.French("Peau de loup Brun");
-whitebrown.Description.German("Wolfshaut Braun");
-whitebrown.Description.Italian("Pelle di lupo Marrone");
-whitebrown.Description.Russian("Волчья кожа Коричневая");
-whitebrown.Description.Spanish("Piel de lobo marrón");
+brownwolf.Description.Portuguese_Brazilian("Pele de lobo Marrom");
+brownwolf.Description.Chinese("狼皮棕色");
+brownwolf.Description.English("Wolf skin Brown");
+brownwolf.Description.French("Peau de loup Brun");
+brownwolf.Description.German("Wolfshaut Braun");
+brownwolf.Description.Italian("Pelle di lupo Marrone");
+brownwolf.Description.Russian("Волчья кожа Коричневая");
+brownwolf.Description.Spanish("Piel de lobo marrón");
 
 //----------------------------------------
 // Brown Wolf rug
@@ -527,27 +527,27 @@ ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcub4", "assets");
 // Item Wolf skin Grey
 //----------------------------------------
 
-var greymwolf = new ItemManager.Item("mar_wolf", "mar_hidewolf_grey", "assets");
+var greywolf = new ItemManager.Item("mar_wolf", "mar_hidewolf_grey", "assets");
 
 //Name
-greymwolf.Name.Portuguese_Brazilian("Pele de lobo Cinza");
-greymwolf.Name.Chinese("狼皮灰");
-greymwolf.Name.English("Wolf skin Gray");
-greymwolf.Name.French("Peau de loup Gris");
-greymwolf.Name.German("Wolfshaut Grau");
-greymwolf.Name.Italian("Pelle di lupo Grigio");
-greymwolf.Name.Russian("Волчья кожа Серая");
-greymwolf.Name.Spanish("Piel de lobo gris");
+greywolf.Name.Portuguese_Brazilian("Pele de lobo Cinza");
+greywolf.Name.Chinese("狼皮灰");
+greywolf.Name.English("Wolf skin Gray");
+greywolf.Name.French("Peau de loup Gris");
+greywolf.Name.German("Wolfshaut Grau");
+greywolf.Name.Italian("Pelle di lupo Grigio");
+greywolf.Name.Russian("Волчья кожа Серая");
+greywolf.Name.Spanish("Piel de lobo gris");
 
 //Description
-greymwolf.Description.Portuguese_Brazilian("Pele de lobo Cinza");
-greymwolf.Description.Chinese("狼皮灰");
-greymwolf.Description.English("Wolf skin Gray");
-greymwolf.Description.French("Peau de loup Gris");
-greymwolf.Description.German("Wolfshaut Grau");
-greymwolf.Description.Italian("Pelle di lupo Grigio");
-greymwolf.Description.Russian("Волчья кожа Серая");
-greymwolf.Description.Spanish("Piel de lobo gris");
+greywolf.Description.Portuguese_Brazilian("Pele de lobo Cinza");
+greywolf.Description.Chinese("狼皮灰");
+greywolf.Description.English("Wolf skin Gray");
+greywolf.Description.French("Peau de loup Gris");
+greywolf.Description.German("Wolfshaut Grau");
+greywolf.Description.Italian("Pelle di lupo Grigio");
+greywolf.Description.Russian("Волчья кожа Серая");
+greywolf.Description.Spanish("Piel de lobo gris");
 
 //----------------------------------------
 // Grey Wolf rug

@@ -177,28 +177,28 @@ whitewolf.Description.Spanish("Piel de lobo blanco");
 // White Wolf rug
 //----------------------------------------
 
-var rugwof1 = new PieceManager.BuildPiece("mar_wolf", "mar_rugwolf_white", "assets");
-rugwof1.Category.Set(PieceManager.BuildPieceCategory.Furniture);
-rugwof1.Crafting.Set(PieceManager.CraftingTable.Workbench);
+var rugwolf1 = new PieceManager.BuildPiece("mar_wolf", "mar_rugwolf_white", "assets");
+rugwolf1.Category.Set(PieceManager.BuildPieceCategory.Furniture);
+rugwolf1.Crafting.Set(PieceManager.CraftingTable.Workbench);
 //Name
-rugwof1.Name.Portuguese_Brazilian("Tapete de Pele de lobo branco");
-rugwof1.Name.Chinese("白狼毛皮地毯");
-rugwof1.Name.English("White Wolf Fur Rug");
-rugwof1.Name.French("Tapis en fourrure de loup blanc");
-rugwof1.Name.German("Weißer Wolfsteppich");
-rugwof1.Name.Italian("Tappeto in pelliccia di lupo bianco");
-rugwof1.Name.Russian("Ковер из меха белого волка");
-rugwof1.Name.Spanish("Alfombra de piel de lobo blanco");
+rugwolf1.Name.Portuguese_Brazilian("Tapete de Pele de lobo branco");
+rugwolf1.Name.Chinese("白狼毛皮地毯");
+rugwolf1.Name.English("White Wolf Fur Rug");
+rugwolf1.Name.French("Tapis en fourrure de loup blanc");
+rugwolf1.Name.German("Weißer Wolfsteppich");
+rugwolf1.Name.Italian("Tappeto in pelliccia di lupo bianco");
+rugwolf1.Name.Russian("Ковер из меха белого волка");
+rugwolf1.Name.Spanish("Alfombra de piel de lobo blanco");
 //Description
-rugwof1.Description.Portuguese_Brazilian("Tapete de Pele de lobo branco");
-rugwof1.Description.Chinese("白狼毛皮地毯");
-rugwof1.Description.English("White Wolf Fur Rug");
-rugwof1.Description.French("Tapis en fourrure de loup blanc");
-rugwof1.Description.German("Weißer Wolfsteppich");
-rugwof1.Description.Italian("Tappeto in pelliccia di lupo bianco");
-rugwof1.Description.Russian("Ковер из меха белого волка");
-rugwof1.Description.Spanish("Alfombra de piel de lobo blanco");
-rugwof1.RequiredItems.Add("mar_hidewolf_white", 5, true);
+rugwolf1.Description.Portuguese_Brazilian("Tapete de Pele de lobo branco");
+rugwolf1.Description.Chinese("白狼毛皮地毯");
+rugwolf1.Description.English("White Wolf Fur Rug");
+rugwolf1.Description.French("Tapis en fourrure de loup blanc");
+rugwolf1.Description.German("Weißer Wolfsteppich");
+rugwolf1.Description.Italian("Tappeto in pelliccia di lupo bianco");
+rugwolf1.Description.Russian("Ковер из меха белого волка");
+rugwolf1.Description.Spanish("Alfombra de piel de lobo blanco");
+rugwolf1.RequiredItems.Add("mar_hidewolf_white", 5, true);
 
 
 //----------------------------------------
@@ -303,28 +303,28 @@ blackwolf.Description.Spanish("Piel de lobo negro");
 // Black Wolf rug
 //----------------------------------------
 
-var rugwof2 = new PieceManager.BuildPiece("mar_wolf", "mar_rugwolf_black", "assets");
-rugwof2.Category.Set(PieceManager.BuildPieceCategory.Furniture);
-rugwof2.Crafting.Set(PieceManager.CraftingTable.Workbench);
+var rugwolf2 = new PieceManager.BuildPiece("mar_wolf", "mar_rugwolf_black", "assets");
+rugwolf2.Category.Set(PieceManager.BuildPieceCategory.Furniture);
+rugwolf2.Crafting.Set(PieceManager.CraftingTable.Workbench);
 //Name
-rugwof2.Name.Portuguese_Brazilian("Tapete de Pele de lobo Negro");
-rugwof2.Name.Chinese("黑狼皮肤地毯");
-rugwof2.Name.English("Black Wolf Skin Rug");
-rugwof2.Name.French("Tapis en peau de loup noir");
-rugwof2.Name.German("Schwarzer Wolf Skin Teppich");
-rugwof2.Name.Italian("Tappeto Pelle di Lupo Nero");
-rugwof2.Name.Russian("Черный коврик из волчьей кожи");
-rugwof2.Name.Spanish("Alfombra de piel de lobo negro");
+rugwolf2.Name.Portuguese_Brazilian("Tapete de Pele de lobo Negro");
+rugwolf2.Name.Chinese("黑狼皮肤地毯");
+rugwolf2.Name.English("Black Wolf Skin Rug");
+rugwolf2.Name.French("Tapis en peau de loup noir");
+rugwolf2.Name.German("Schwarzer Wolf Skin Teppich");
+rugwolf2.Name.Italian("Tappeto Pelle di Lupo Nero");
+rugwolf2.Name.Russian("Черный коврик из волчьей кожи");
+rugwolf2.Name.Spanish("Alfombra de piel de lobo negro");
 //Description
-rugwof2.Description.Portuguese_Brazilian("Tapete de Pele de lobo Negro");
-rugwof2.Description.Chinese("黑狼皮肤地毯");
-rugwof2.Description.English("Black Wolf Skin Rug");
-rugwof2.Description.French("Tapis en peau de loup noir");
-rugwof2.Description.German("Schwarzer Wolf Skin Teppich");
-rugwof2.Description.Italian("Tappeto Pelle di Lupo Nero");
-rugwof2.Description.Russian("Черный коврик из волчьей кожи");
-rugwof2.Description.Spanish("Alfombra de piel de lobo negro");
-rugwof2.RequiredItems.Add("mar_hidewolf_black", 5, true);
+rugwolf2.Description.Portuguese_Brazilian("Tapete de Pele de lobo Negro");
+rugwolf2.Description.Chinese("黑狼皮肤地毯");
+rugwolf2.Description.English("Black Wolf Skin Rug");
+rugwolf2.Description.French("Tapis en peau de loup noir");
+rugwolf2.Description.German("Schwarzer Wolf Skin Teppich");
+rugwolf2.Description.Italian("Tappeto Pelle di Lupo Nero");
+rugwolf2.Description.Russian("Черный коврик из волчьей кожи");
+rugwolf2.Description.Spanish("Alfombra de piel de lobo negro");
+rugwolf2.RequiredItems.Add("mar_hidewolf_black", 5, true);
 
 //----------------------------------------
 // Item Captured wolf cub Level 3
@@ -428,28 +428,28 @@ brownwolf.Description.Spanish("Piel de lobo marrón");
 // Brown Wolf rug
 //----------------------------------------
 
-var rugwof3 = new PieceManager.BuildPiece("mar_wolf", "mar_rugwolf_brown", "assets");
-rugwof3.Category.Set(PieceManager.BuildPieceCategory.Furniture);
-rugwof3.Crafting.Set(PieceManager.CraftingTable.Workbench);
+var rugwolf3 = new PieceManager.BuildPiece("mar_wolf", "mar_rugwolf_brown", "assets");
+rugwolf3.Category.Set(PieceManager.BuildPieceCategory.Furniture);
+rugwolf3.Crafting.Set(PieceManager.CraftingTable.Workbench);
 //Name
-rugwof3.Name.Portuguese_Brazilian("Tapete de Pele de lobo marrom");
-rugwof3.Name.Chinese("棕狼皮肤地毯");
-rugwof3.Name.English("Brown Wolf Skin Rug");
-rugwof3.Name.French("Tapis en peau de loup brun");
-rugwof3.Name.German("Brauner Wolfsfellteppich");
-rugwof3.Name.Italian("Tappeto Pelle di Lupo Marrone");
-rugwof3.Name.Russian("Коричневый ковер из волчьей кожи");
-rugwof3.Name.Spanish("Alfombra de piel de lobo marrón");
+rugwolf3.Name.Portuguese_Brazilian("Tapete de Pele de lobo marrom");
+rugwolf3.Name.Chinese("棕狼皮肤地毯");
+rugwolf3.Name.English("Brown Wolf Skin Rug");
+rugwolf3.Name.French("Tapis en peau de loup brun");
+rugwolf3.Name.German("Brauner Wolfsfellteppich");
+rugwolf3.Name.Italian("Tappeto Pelle di Lupo Marrone");
+rugwolf3.Name.Russian("Коричневый ковер из волчьей кожи");
+rugwolf3.Name.Spanish("Alfombra de piel de lobo marrón");
 //Description
-rugwof3.Description.Portuguese_Brazilian("Tapete de Pele de lobo marrom");
-rugwof3.Description.Chinese("棕狼皮肤地毯");
-rugwof3.Description.English("Brown Wolf Skin Rug");
-rugwof3.Description.French("Tapis en peau de loup brun");
-rugwof3.Description.German("Brauner Wolfsfellteppich");
-rugwof3.Description.Italian("Tappeto Pelle di Lupo Marrone");
-rugwof3.Description.Russian("Коричневый ковер из волчьей кожи");
-rugwof3.Description.Spanish("Alfombra de piel de lobo marrón");
-rugwof3.RequiredItems.Add("mar_hidewolf_brown", 5, true);
+rugwolf3.Description.Portuguese_Brazilian("Tapete de Pele de lobo marrom");
+rugwolf3.Description.Chinese("棕狼皮肤地毯");
+rugwolf3.Description.English("Brown Wolf Skin Rug");
+rugwolf3.Description.French("Tapis en peau de loup brun");
+rugwolf3.Description.German("Brauner Wolfsfellteppich");
+rugwolf3.Description.Italian("Tappeto Pelle di Lupo Marrone");
+rugwolf3.Description.Russian("Коричневый ковер из волчьей кожи");
+rugwolf3.Description.Spanish("Alfombra de piel de lobo marrón");
+rugwolf3.RequiredItems.Add("mar_hidewolf_brown", 5, true);
 
 //----------------------------------------
 // Item Captured wolf cub Level 4
@@ -553,28 +553,28 @@ greywolf.Description.Spanish("Piel de lobo gris");
 // Grey Wolf rug
 //----------------------------------------
 
-var rugwof4 = new PieceManager.BuildPiece("mar_wolf", "mar_rugwolf_grey", "assets");
-rugwof4.Category.Set(PieceManager.BuildPieceCategory.Furniture);
-rugwof4.Crafting.Set(PieceManager.CraftingTable.Workbench);
+var rugwolf4 = new PieceManager.BuildPiece("mar_wolf", "mar_rugwolf_grey", "assets");
+rugwolf4.Category.Set(PieceManager.BuildPieceCategory.Furniture);
+rugwolf4.Crafting.Set(PieceManager.CraftingTable.Workbench);
 //Name
-rugwof4.Name.Portuguese_Brazilian("Tapete de Pele de lobo Cinza");
-rugwof4.Name.Chinese("灰狼皮肤地毯");
-rugwof4.Name.English("Grey Wolf Skin Rug");
-rugwof4.Name.French("Tapis en peau de loup gris");
-rugwof4.Name.German("Grauer Wolfsfellteppich");
-rugwof4.Name.Italian("Tappeto Pelle di Lupo Grigio");
-rugwof4.Name.Russian("Серый коврик из волчьей кожи");
-rugwof4.Name.Spanish("Alfombra de piel de lobo gris");
+rugwolf4.Name.Portuguese_Brazilian("Tapete de Pele de lobo Cinza");
+rugwolf4.Name.Chinese("灰狼皮肤地毯");
+rugwolf4.Name.English("Grey Wolf Skin Rug");
+rugwolf4.Name.French("Tapis en peau de loup gris");
+rugwolf4.Name.German("Grauer Wolfsfellteppich");
+rugwolf4.Name.Italian("Tappeto Pelle di Lupo Grigio");
+rugwolf4.Name.Russian("Серый коврик из волчьей кожи");
+rugwolf4.Name.Spanish("Alfombra de piel de lobo gris");
 //Description
-rugwof4.Description.Portuguese_Brazilian("Tapete de Pele de lobo Cinza");
-rugwof4.Description.Chinese("灰狼皮肤地毯");
-rugwof4.Description.English("Grey Wolf Skin Rug");
-rugwof4.Description.French("Tapis en peau de loup gris");
-rugwof4.Description.German("Grauer Wolfsfellteppich");
-rugwof4.Description.Italian("Tappeto Pelle di Lupo Grigio");
-rugwof4.Description.Russian("Серый коврик из волчьей кожи");
-rugwof4.Description.Spanish("Alfombra de piel de lobo gris");
-rugwof4.RequiredItems.Add("mar_hidewolf_grey", 5, true);
+rugwolf4.Description.Portuguese_Brazilian("Tapete de Pele de lobo Cinza");
+rugwolf4.Description.Chinese("灰狼皮肤地毯");
+rugwolf4.Description.English("Grey Wolf Skin Rug");
+rugwolf4.Description.French("Tapis en peau de loup gris");
+rugwolf4.Description.German("Grauer Wolfsfellteppich");
+rugwolf4.Description.Italian("Tappeto Pelle di Lupo Grigio");
+rugwolf4.Description.Russian("Серый коврик из волчьей кожи");
+rugwolf4.Description.Spanish("Alfombra de piel de lobo gris");
+rugwolf4.RequiredItems.Add("mar_hidewolf_grey", 5, true);
 
 
 SetupWatcher();

@@ -108,42 +108,42 @@ ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "wolf_pro1", "assets");
 //----------------------------------------
 // Free Wolf Level 1
 //----------------------------------------
-var CreatureManager1 = new CreatureManager.Creature("mar_wolf", "mar_wolffree1", "assets");
-CreatureManager1.Biome = Heightmap.Biome.DeepNorth;
-CreatureManager1.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
-CreatureManager1.RequiredGlobalKey = CreatureManager.GlobalKey.None;
-CreatureManager1.RequiredAltitude = new CreatureManager.Range(2, 1000);
-CreatureManager1.ForestSpawn = CreatureManager.Forest.Both;
-CreatureManager1.SpawnChance = 20f;
-CreatureManager1.GroupSize = new CreatureManager.Range(1, 1);
-CreatureManager1.CheckSpawnInterval = 800;
-CreatureManager1.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
-CreatureManager1.Maximum = 2;
-CreatureManager1.ConfigurationEnabled = true;
-CreatureManager1.Drops["wolf_bomb1"].Amount = new CreatureManager.Range(1, 1);
-CreatureManager1.Drops["wolf_bomb1"].DropChance = 100f;
+var freeWolf1 = new CreatureManager.Creature("mar_wolf", "mar_wolffree1", "assets");
+freeWolf1.Biome = Heightmap.Biome.DeepNorth;
+freeWolf1.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+freeWolf1.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+freeWolf1.RequiredAltitude = new CreatureManager.Range(2, 1000);
+freeWolf1.ForestSpawn = CreatureManager.Forest.Both;
+freeWolf1.SpawnChance = 20f;
+freeWolf1.GroupSize = new CreatureManager.Range(1, 1);
+freeWolf1.CheckSpawnInterval = 800;
+freeWolf1.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+freeWolf1.Maximum = 2;
+freeWolf1.ConfigurationEnabled = true;
+freeWolf1.Drops["wolf_bomb1"].Amount = new CreatureManager.Range(1, 1);
+freeWolf1.Drops["wolf_bomb1"].DropChance = 100f;
 
 //••••••
 // Mob Wolf Level 1
 //••••••
 
-var CreatureManager2 = new CreatureManager.Creature("mar_wolf", "mar_wolf1", "assets");
-CreatureManager2.Biome = Heightmap.Biome.Meadows;
-CreatureManager2.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
-CreatureManager2.RequiredGlobalKey = CreatureManager.GlobalKey.None;
-CreatureManager2.RequiredAltitude = new CreatureManager.Range(2, 1000);
-CreatureManager2.ForestSpawn = CreatureManager.Forest.Both;
-CreatureManager2.FoodItems = "RawMeat, LoxMeat, FishRaw, NeckTail, DeerMeat, WolfMeat";
-CreatureManager2.SpawnChance = 0;
-CreatureManager2.GroupSize = new CreatureManager.Range(1, 1);
-CreatureManager2.CheckSpawnInterval = 400;
-CreatureManager2.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
-CreatureManager2.Maximum = 2;
-CreatureManager2.ConfigurationEnabled = false;
-CreatureManager2.Drops["mar_hidewolf_white"].Amount = new CreatureManager.Range(1, 1);
-CreatureManager2.Drops["mar_hidewolf_white"].DropChance = 100f;
-CreatureManager2.Drops["WolfMeat"].Amount = new CreatureManager.Range(1, 1);
-CreatureManager2.Drops["WolfMeat"].DropChance = 100f;
+var mobWolf1 = new CreatureManager.Creature("mar_wolf", "mar_wolf1", "assets");
+mobWolf1.Biome = Heightmap.Biome.Meadows;
+mobWolf1.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+mobWolf1.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+mobWolf1.RequiredAltitude = new CreatureManager.Range(2, 1000);
+mobWolf1.ForestSpawn = CreatureManager.Forest.Both;
+mobWolf1.FoodItems = "RawMeat, LoxMeat, FishRaw, NeckTail, DeerMeat, WolfMeat";
+mobWolf1.SpawnChance = 0;
+mobWolf1.GroupSize = new CreatureManager.Range(1, 1);
+mobWolf1.CheckSpawnInterval = 400;
+mobWolf1.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+mobWolf1.Maximum = 2;
+mobWolf1.ConfigurationEnabled = false;
+mobWolf1.Drops["mar_hidewolf_white"].Amount = new CreatureManager.Range(1, 1);
+mobWolf1.Drops["mar_hidewolf_white"].DropChance = 100f;
+mobWolf1.Drops["WolfMeat"].Amount = new CreatureManager.Range(1, 1);
+mobWolf1.Drops["WolfMeat"].DropChance = 100f;
 
 ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcub1", "assets");
 
@@ -234,42 +234,42 @@ ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "wolf_pro2", "assets");
 //----------------------------------------
 // Free Wolf Level 2
 //----------------------------------------
-var CreatureManager3 = new CreatureManager.Creature("mar_wolf", "mar_wolffree2", "assets");
-CreatureManager3.Biome = Heightmap.Biome.Mistlands;
-CreatureManager3.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
-CreatureManager3.RequiredGlobalKey = CreatureManager.GlobalKey.None;
-CreatureManager3.RequiredAltitude = new CreatureManager.Range(2, 1000);
-CreatureManager3.ForestSpawn = CreatureManager.Forest.Both;
-CreatureManager3.SpawnChance = 20f;
-CreatureManager3.GroupSize = new CreatureManager.Range(1, 1);
-CreatureManager3.CheckSpawnInterval = 800;
-CreatureManager3.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
-CreatureManager3.Maximum = 2;
-CreatureManager3.ConfigurationEnabled = true;
-CreatureManager3.Drops["wolf_bomb2"].Amount = new CreatureManager.Range(1, 1);
-CreatureManager3.Drops["wolf_bomb2"].DropChance = 100f;
+var freeWolf2 = new CreatureManager.Creature("mar_wolf", "mar_wolffree2", "assets");
+freeWolf2.Biome = Heightmap.Biome.Mistlands;
+freeWolf2.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+freeWolf2.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+freeWolf2.RequiredAltitude = new CreatureManager.Range(2, 1000);
+freeWolf2.ForestSpawn = CreatureManager.Forest.Both;
+freeWolf2.SpawnChance = 20f;
+freeWolf2.GroupSize = new CreatureManager.Range(1, 1);
+freeWolf2.CheckSpawnInterval = 800;
+freeWolf2.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+freeWolf2.Maximum = 2;
+freeWolf2.ConfigurationEnabled = true;
+freeWolf2.Drops["wolf_bomb2"].Amount = new CreatureManager.Range(1, 1);
+freeWolf2.Drops["wolf_bomb2"].DropChance = 100f;
 
 //••••••
 // Mob Wolf Level 2
 //••••••
 
-var CreatureManager4 = new CreatureManager.Creature("mar_wolf", "mar_wolf2", "assets");
-CreatureManager4.Biome = Heightmap.Biome.Meadows;
-CreatureManager4.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
-CreatureManager4.RequiredGlobalKey = CreatureManager.GlobalKey.None;
-CreatureManager4.RequiredAltitude = new CreatureManager.Range(2, 1000);
-CreatureManager4.ForestSpawn = CreatureManager.Forest.Both;
-CreatureManager4.FoodItems = "RawMeat, LoxMeat, FishRaw, NeckTail, DeerMeat, WolfMeat";
-CreatureManager4.SpawnChance = 0;
-CreatureManager4.GroupSize = new CreatureManager.Range(1, 1);
-CreatureManager4.CheckSpawnInterval = 400;
-CreatureManager4.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
-CreatureManager4.Maximum = 2;
-CreatureManager4.ConfigurationEnabled = false;
-CreatureManager4.Drops["mar_hidewolf_black"].Amount = new CreatureManager.Range(1, 1);
-CreatureManager4.Drops["mar_hidewolf_black"].DropChance = 100f;
-CreatureManager4.Drops["WolfMeat"].Amount = new CreatureManager.Range(1, 1);
-CreatureManager4.Drops["WolfMeat"].DropChance = 100f;
+var mobWolf2 = new CreatureManager.Creature("mar_wolf", "mar_wolf2", "assets");
+mobWolf2.Biome = Heightmap.Biome.Meadows;
+mobWolf2.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+mobWolf2.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+mobWolf2.RequiredAltitude = new CreatureManager.Range(2, 1000);
+mobWolf2.ForestSpawn = CreatureManager.Forest.Both;
+mobWolf2.FoodItems = "RawMeat, LoxMeat, FishRaw, NeckTail, DeerMeat, WolfMeat";
+mobWolf2.SpawnChance = 0;
+mobWolf2.GroupSize = new CreatureManager.Range(1, 1);
+mobWolf2.CheckSpawnInterval = 400;
+mobWolf2.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+mobWolf2.Maximum = 2;
+mobWolf2.ConfigurationEnabled = false;
+mobWolf2.Drops["mar_hidewolf_black"].Amount = new CreatureManager.Range(1, 1);
+mobWolf2.Drops["mar_hidewolf_black"].DropChance = 100f;
+mobWolf2.Drops["WolfMeat"].Amount = new CreatureManager.Range(1, 1);
+mobWolf2.Drops["WolfMeat"].DropChance = 100f;
 
 ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcub2", "assets");
 
@@ -359,42 +359,42 @@ ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "wolf_pro3", "assets");
 //----------------------------------------
 // Free Wolf Level 3
 //----------------------------------------
-var CreatureManager5 = new CreatureManager.Creature("mar_wolf", "mar_wolffree3", "assets");
-CreatureManager5.Biome = Heightmap.Biome.Plains;
-CreatureManager5.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
-CreatureManager5.RequiredGlobalKey = CreatureManager.GlobalKey.None;
-CreatureManager5.RequiredAltitude = new CreatureManager.Range(2, 1000);
-CreatureManager5.ForestSpawn = CreatureManager.Forest.Both;
-CreatureManager5.SpawnChance = 20f;
-CreatureManager5.GroupSize = new CreatureManager.Range(1, 1);
-CreatureManager5.CheckSpawnInterval = 800;
-CreatureManager5.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
-CreatureManager5.Maximum = 2;
-CreatureManager5.ConfigurationEnabled = true;
-CreatureManager5.Drops["wolf_bomb3"].Amount = new CreatureManager.Range(1, 1);
-CreatureManager5.Drops["wolf_bomb3"].DropChance = 100f;
+var freeWolf3 = new CreatureManager.Creature("mar_wolf", "mar_wolffree3", "assets");
+freeWolf3.Biome = Heightmap.Biome.Plains;
+freeWolf3.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+freeWolf3.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+freeWolf3.RequiredAltitude = new CreatureManager.Range(2, 1000);
+freeWolf3.ForestSpawn = CreatureManager.Forest.Both;
+freeWolf3.SpawnChance = 20f;
+freeWolf3.GroupSize = new CreatureManager.Range(1, 1);
+freeWolf3.CheckSpawnInterval = 800;
+freeWolf3.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+freeWolf3.Maximum = 2;
+freeWolf3.ConfigurationEnabled = true;
+freeWolf3.Drops["wolf_bomb3"].Amount = new CreatureManager.Range(1, 1);
+freeWolf3.Drops["wolf_bomb3"].DropChance = 100f;
 
 //••••••
 // Mob Wolf Level 3
 //••••••
 
-var CreatureManager6 = new CreatureManager.Creature("mar_wolf", "mar_wolf3", "assets");
-CreatureManager6.Biome = Heightmap.Biome.Meadows;
-CreatureManager6.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
-CreatureManager6.RequiredGlobalKey = CreatureManager.GlobalKey.None;
-CreatureManager6.RequiredAltitude = new CreatureManager.Range(2, 1000);
-CreatureManager6.ForestSpawn = CreatureManager.Forest.Both;
-CreatureManager6.FoodItems = "RawMeat, LoxMeat, FishRaw, NeckTail, DeerMeat, WolfMeat";
-CreatureManager6.SpawnChance = 0;
-CreatureManager6.GroupSize = new CreatureManager.Range(1, 1);
-CreatureManager6.CheckSpawnInterval = 400;
-CreatureManager6.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
-CreatureManager6.Maximum = 2;
-CreatureManager6.ConfigurationEnabled = false;
-CreatureManager6.Drops["mar_hidewolf_brown"].Amount = new CreatureManager.Range(1, 1);
-CreatureManager6.Drops["mar_hidewolf_brown"].DropChance = 100f;
-CreatureManager6.Drops["WolfMeat"].Amount = new CreatureManager.Range(1, 1);
-CreatureManager6.Drops["WolfMeat"].DropChance = 100f;
+var mobWolf3 = new CreatureManager.Creature("mar_wolf", "mar_wolf3", "assets");
+mobWolf3.Biome = Heightmap.Biome.Meadows;
+mobWolf3.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+mobWolf3.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+mobWolf3.RequiredAltitude = new CreatureManager.Range(2, 1000);
+mobWolf3.ForestSpawn = CreatureManager.Forest.Both;
+mobWolf3.FoodItems = "RawMeat, LoxMeat, FishRaw, NeckTail, DeerMeat, WolfMeat";
+mobWolf3.SpawnChance = 0;
+mobWolf3.GroupSize = new CreatureManager.Range(1, 1);
+mobWolf3.CheckSpawnInterval = 400;
+mobWolf3.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+mobWolf3.Maximum = 2;
+mobWolf3.ConfigurationEnabled = false;
+mobWolf3.Drops["mar_hidewolf_brown"].Amount = new CreatureManager.Range(1, 1);
+mobWolf3.Drops["mar_hidewolf_brown"].DropChance = 100f;
+mobWolf3.Drops["WolfMeat"].Amount = new CreatureManager.Range(1, 1);
+mobWolf3.Drops["WolfMeat"].DropChance = 100f;
 
 ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcub3", "assets");
 
@@ -484,42 +484,42 @@ ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "wolf_pro4", "assets");
 //----------------------------------------
 // Free Wolf Level 4
 //----------------------------------------
-var CreatureManager7 = new CreatureManager.Creature("mar_wolf", "mar_wolffree4", "assets");
-CreatureManager7.Biome = Heightmap.Biome.BlackForest;
-CreatureManager7.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
-CreatureManager7.RequiredGlobalKey = CreatureManager.GlobalKey.None;
-CreatureManager7.RequiredAltitude = new CreatureManager.Range(2, 1000);
-CreatureManager7.ForestSpawn = CreatureManager.Forest.Both;
-CreatureManager7.SpawnChance = 20f;
-CreatureManager7.GroupSize = new CreatureManager.Range(1, 1);
-CreatureManager7.CheckSpawnInterval = 800;
-CreatureManager7.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
-CreatureManager7.Maximum = 2;
-CreatureManager7.ConfigurationEnabled = true;
-CreatureManager7.Drops["wolf_bomb4"].Amount = new CreatureManager.Range(1, 1);
-CreatureManager7.Drops["wolf_bomb4"].DropChance = 100f;
+var freeWolf4 = new CreatureManager.Creature("mar_wolf", "mar_wolffree4", "assets");
+freeWolf4.Biome = Heightmap.Biome.BlackForest;
+freeWolf4.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+freeWolf4.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+freeWolf4.RequiredAltitude = new CreatureManager.Range(2, 1000);
+freeWolf4.ForestSpawn = CreatureManager.Forest.Both;
+freeWolf4.SpawnChance = 20f;
+freeWolf4.GroupSize = new CreatureManager.Range(1, 1);
+freeWolf4.CheckSpawnInterval = 800;
+freeWolf4.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+freeWolf4.Maximum = 2;
+freeWolf4.ConfigurationEnabled = true;
+freeWolf4.Drops["wolf_bomb4"].Amount = new CreatureManager.Range(1, 1);
+freeWolf4.Drops["wolf_bomb4"].DropChance = 100f;
 
 //••••••
 // Mob Wolf Level 4
 //••••••
 
-var CreatureManager8 = new CreatureManager.Creature("mar_wolf", "mar_wolf4", "assets");
-CreatureManager8.Biome = Heightmap.Biome.Meadows;
-CreatureManager8.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
-CreatureManager8.RequiredGlobalKey = CreatureManager.GlobalKey.None;
-CreatureManager8.RequiredAltitude = new CreatureManager.Range(2, 1000);
-CreatureManager8.ForestSpawn = CreatureManager.Forest.Both;
-CreatureManager8.FoodItems = "RawMeat, LoxMeat, FishRaw, NeckTail, DeerMeat, WolfMeat";
-CreatureManager8.SpawnChance = 0;
-CreatureManager8.GroupSize = new CreatureManager.Range(1, 1);
-CreatureManager8.CheckSpawnInterval = 400;
-CreatureManager8.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
-CreatureManager8.Maximum = 2;
-CreatureManager8.ConfigurationEnabled = false;
-CreatureManager8.Drops["mar_hidewolf_grey"].Amount = new CreatureManager.Range(1, 1);
-CreatureManager8.Drops["mar_hidewolf_grey"].DropChance = 100f;
-CreatureManager8.Drops["WolfMeat"].Amount = new CreatureManager.Range(1, 1);
-CreatureManager8.Drops["WolfMeat"].DropChance = 100f;
+var mobWolf4 = new CreatureManager.Creature("mar_wolf", "mar_wolf4", "assets");
+mobWolf4.Biome = Heightmap.Biome.Meadows;
+mobWolf4.SpecificSpawnArea = CreatureManager.SpawnArea.Everywhere;
+mobWolf4.RequiredGlobalKey = CreatureManager.GlobalKey.None;
+mobWolf4.RequiredAltitude = new CreatureManager.Range(2, 1000);
+mobWolf4.ForestSpawn = CreatureManager.Forest.Both;
+mobWolf4.FoodItems = "RawMeat, LoxMeat, FishRaw, NeckTail, DeerMeat, WolfMeat";
+mobWolf4.SpawnChance = 0;
+mobWolf4.GroupSize = new CreatureManager.Range(1, 1);
+mobWolf4.CheckSpawnInterval = 400;
+mobWolf4.SpecificSpawnTime = CreatureManager.SpawnTime.Always;
+mobWolf4.Maximum = 2;
+mobWolf4.ConfigurationEnabled = false;
+mobWolf4.Drops["mar_hidewolf_grey"].Amount = new CreatureManager.Range(1, 1);
+mobWolf4.Drops["mar_hidewolf_grey"].DropChance = 100f;
+mobWolf4.Drops["WolfMeat"].Amount = new CreatureManager.Range(1, 1);
+mobWolf4.Drops["WolfMeat"].DropChance = 100f;
 
 ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcub4", "assets");
 

@@ -79,27 +79,27 @@ ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "wolflacopro", "assets");
 // Item Captured wolf cub Level 1
 //----------------------------------------
 
-var frozenItem1 = new ItemManager.Item("mar_wolf", "wolf_bomb1", "assets");
+var capturedCub1 = new ItemManager.Item("mar_wolf", "wolf_bomb1", "assets");
 
 //Name
-frozenItem1.Name.Portuguese_Brazilian("Filhote de lobo capturado");
-frozenItem1.Name.Chinese("被俘虏的狼崽");
-frozenItem1.Name.English("Captured wolf cub");
-frozenItem1.Name.French("Louveteau capturé");
-frozenItem1.Name.German("Gefangenes Wolfsjunges");
-frozenItem1.Name.Italian("Cucciolo di lupo catturato");
-frozenItem1.Name.Russian("Пойманный волчонок");
-frozenItem1.Name.Spanish("Cachorro de lobo capturado");
+capturedCub1.Name.Portuguese_Brazilian("Filhote de lobo capturado");
+capturedCub1.Name.Chinese("被俘虏的狼崽");
+capturedCub1.Name.English("Captured wolf cub");
+capturedCub1.Name.French("Louveteau capturé");
+capturedCub1.Name.German("Gefangenes Wolfsjunges");
+capturedCub1.Name.Italian("Cucciolo di lupo catturato");
+capturedCub1.Name.Russian("Пойманный волчонок");
+capturedCub1.Name.Spanish("Cachorro de lobo capturado");
 
 //Description
-frozenItem1.Description.Portuguese_Brazilian("Filhote de lobo capturado");
-frozenItem1.Description.Chinese("被俘虏的狼崽");
-frozenItem1.Description.English("Captured wolf cub");
-frozenItem1.Description.French("Louveteau capturé");
-frozenItem1.Description.German("Gefangenes Wolfsjunges");
-frozenItem1.Description.Italian("Cucciolo di lupo catturato");
-frozenItem1.Description.Russian("Пойманный волчонок");
-frozenItem1.Description.Spanish("Cachorro de lobo capturado");
+capturedCub1.Description.Portuguese_Brazilian("Filhote de lobo capturado");
+capturedCub1.Description.Chinese("被俘虏的狼崽");
+capturedCub1.Description.English("Captured wolf cub");
+capturedCub1.Description.French("Louveteau capturé");
+capturedCub1.Description.German("Gefangenes Wolfsjunges");
+capturedCub1.Description.Italian("Cucciolo di lupo catturato");
+capturedCub1.Description.Russian("Пойманный волчонок");
+capturedCub1.Description.Spanish("Cachorro de lobo capturado");
 
 ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcubrag1", "assets");
 ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfrag1", "assets");
@@ -205,27 +205,27 @@ rugwolf1.RequiredItems.Add("mar_hidewolf_white", 5, true);
 // Item Captured wolf cub Level 2
 //----------------------------------------
 
-var frozenItem2 = new ItemManager.Item("mar_wolf", "wolf_bomb2", "assets");
+var capturedCub2 = new ItemManager.Item("mar_wolf", "wolf_bomb2", "assets");
 
 //Name
-frozenItem2.Name.Portuguese_Brazilian("Filhote de lobo capturado");
-frozenItem2.Name.Chinese("被俘虏的狼崽");
-frozenItem2.Name.English("Captured wolf cub");
-frozenItem2.Name.French("Louveteau capturé");
-frozenItem2.Name.German("Gefangenes Wolfsjunges");
-frozenItem2.Name.Italian("Cucciolo di lupo catturato");
-frozenItem2.Name.Russian("Пойманный волчонок");
-frozenItem2.Name.Spanish("Cachorro de lobo capturado");
+capturedCub2.Name.Portuguese_Brazilian("Filhote de lobo capturado");
+capturedCub2.Name.Chinese("被俘虏的狼崽");
+capturedCub2.Name.English("Captured wolf cub");
+capturedCub2.Name.French("Louveteau capturé");
+capturedCub2.Name.German("Gefangenes Wolfsjunges");
+capturedCub2.Name.Italian("Cucciolo di lupo catturato");
+capturedCub2.Name.Russian("Пойманный волчонок");
+capturedCub2.Name.Spanish("Cachorro de lobo capturado");
 
 //Description
-frozenItem2.Description.Portuguese_Brazilian("Filhote de lobo capturado");
-frozenItem2.Description.Chinese("被俘虏的狼崽");
-frozenItem2.Description.English("Captured wolf cub");
-frozenItem2.Description.French("Louveteau capturé");
-frozenItem2.Description.German("Gefangenes Wolfsjunges");
-frozenItem2.Description.Italian("Cucciolo di lupo catturato");
-frozenItem2.Description.Russian("Пойманный волчонок");
-frozenItem2.Description.Spanish("Cachorro de lobo capturado");
+capturedCub2.Description.Portuguese_Brazilian("Filhote de lobo capturado");
+capturedCub2.Description.Chinese("被俘虏的狼崽");
+capturedCub2.Description.English("Captured wolf cub");
+capturedCub2.Description.French("Louveteau capturé");
+capturedCub2.Description.German("Gefangenes Wolfsjunges");
+capturedCub2.Description.Italian("Cucciolo di lupo catturato");
+capturedCub2.Description.Russian("Пойманный волчонок");
+capturedCub2.Description.Spanish("Cachorro de lobo capturado");
 
 ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcubrag2", "assets");
 ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfrag2", "assets");
@@ -330,27 +330,27 @@ rugwolf2.RequiredItems.Add("mar_hidewolf_black", 5, true);
 // Item Captured wolf cub Level 3
 //----------------------------------------
 
-var frozenItem3 = new ItemManager.Item("mar_wolf", "wolf_bomb3", "assets");
+var capturedCub3 = new ItemManager.Item("mar_wolf", "wolf_bomb3", "assets");
 
 //Name
-frozenItem3.Name.Portuguese_Brazilian("Filhote de lobo capturado");
-frozenItem3.Name.Chinese("被俘虏的狼崽");
-frozenItem3.Name.English("Captured wolf cub");
-frozenItem3.Name.French("Louveteau capturé");
-frozenItem3.Name.German("Gefangenes Wolfsjunges");
-frozenItem3.Name.Italian("Cucciolo di lupo catturato");
-frozenItem3.Name.Russian("Пойманный волчонок");
-frozenItem3.Name.Spanish("Cachorro de lobo capturado");
+capturedCub3.Name.Portuguese_Brazilian("Filhote de lobo capturado");
+capturedCub3.Name.Chinese("被俘虏的狼崽");
+capturedCub3.Name.English("Captured wolf cub");
+capturedCub3.Name.French("Louveteau capturé");
+capturedCub3.Name.German("Gefangenes Wolfsjunges");
+capturedCub3.Name.Italian("Cucciolo di lupo catturato");
+capturedCub3.Name.Russian("Пойманный волчонок");
+capturedCub3.Name.Spanish("Cachorro de lobo capturado");
 
 //Description
-frozenItem3.Description.Portuguese_Brazilian("Filhote de lobo capturado");
-frozenItem3.Description.Chinese("被俘虏的狼崽");
-frozenItem3.Description.English("Captured wolf cub");
-frozenItem3.Description.French("Louveteau capturé");
-frozenItem3.Description.German("Gefangenes Wolfsjunges");
-frozenItem3.Description.Italian("Cucciolo di lupo catturato");
-frozenItem3.Description.Russian("Пойманный волчонок");
-frozenItem3.Description.Spanish("Cachorro de lobo capturado");
+capturedCub3.Description.Portuguese_Brazilian("Filhote de lobo capturado");
+capturedCub3.Description.Chinese("被俘虏的狼崽");
+capturedCub3.Description.English("Captured wolf cub");
+capturedCub3.Description.French("Louveteau capturé");
+capturedCub3.Description.German("Gefangenes Wolfsjunges");
+capturedCub3.Description.Italian("Cucciolo di lupo catturato");
+capturedCub3.Description.Russian("Пойманный волчонок");
+capturedCub3.Description.Spanish("Cachorro de lobo capturado");
 
 ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcubrag3", "assets");
 ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfrag3", "assets");
@@ -455,27 +455,27 @@ rugwolf3.RequiredItems.Add("mar_hidewolf_brown", 5, true);
 // Item Captured wolf cub Level 4
 //----------------------------------------
 
-var frozenItem4 = new ItemManager.Item("mar_wolf", "wolf_bomb4", "assets");
+var capturedCub4 = new ItemManager.Item("mar_wolf", "wolf_bomb4", "assets");
 
 //Name
-frozenItem4.Name.Portuguese_Brazilian("Filhote de lobo capturado");
-frozenItem4.Name.Chinese("被俘虏的狼崽");
-frozenItem4.Name.English("Captured wolf cub");
-frozenItem4.Name.French("Louveteau capturé");
-frozenItem4.Name.German("Gefangenes Wolfsjunges");
-frozenItem4.Name.Italian("Cucciolo di lupo catturato");
-frozenItem4.Name.Russian("Пойманный волчонок");
-frozenItem4.Name.Spanish("Cachorro de lobo capturado");
+capturedCub4.Name.Portuguese_Brazilian("Filhote de lobo capturado");
+capturedCub4.Name.Chinese("被俘虏的狼崽");
+capturedCub4.Name.English("Captured wolf cub");
+capturedCub4.Name.French("Louveteau capturé");
+capturedCub4.Name.German("Gefangenes Wolfsjunges");
+capturedCub4.Name.Italian("Cucciolo di lupo catturato");
+capturedCub4.Name.Russian("Пойманный волчонок");
+capturedCub4.Name.Spanish("Cachorro de lobo capturado");
 
 //Description
-frozenItem4.Description.Portuguese_Brazilian("Filhote de lobo capturado");
-frozenItem4.Description.Chinese("被俘虏的狼崽");
-frozenItem4.Description.English("Captured wolf cub");
-frozenItem4.Description.French("Louveteau capturé");
-frozenItem4.Description.German("Gefangenes Wolfsjunges");
-frozenItem4.Description.Italian("Cucciolo di lupo catturato");
-frozenItem4.Description.Russian("Пойманный волчонок");
-frozenItem4.Description.Spanish("Cachorro de lobo capturado");
+capturedCub4.Description.Portuguese_Brazilian("Filhote de lobo capturado");
+capturedCub4.Description.Chinese("被俘虏的狼崽");
+capturedCub4.Description.English("Captured wolf cub");
+capturedCub4.Description.French("Louveteau capturé");
+capturedCub4.Description.German("Gefangenes Wolfsjunges");
+capturedCub4.Description.Italian("Cucciolo di lupo catturato");
+capturedCub4.Description.Russian("Пойманный волчонок");
+capturedCub4.Description.Spanish("Cachorro de lobo capturado");
 
 ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfcubrag4", "assets");
 ItemManager.PrefabManager.RegisterPrefab("mar_wolf", "mar_wolfrag4", "assets");
